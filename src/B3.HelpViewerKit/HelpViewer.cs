@@ -1,13 +1,14 @@
 using System;
+using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
 using B3.CoreKit;
 
-namespace B3.HelpViewerKit {
-
+namespace B3.HelpViewerKit
+{
 	// Lists the topics of a help system and shows the chosen one.
-	public class HelpViewer : Form {
-
+	public class HelpViewer : Form
+	{
 		public string StartUpCSHID;
 		XmlNodeList nodes = new XmlDocument().ChildNodes;
 		ListBox topics = new ListBox { Dock = DockStyle.Left, Width = 200 };
@@ -15,7 +16,8 @@ namespace B3.HelpViewerKit {
 		uint b3ApiWillOpen = Win32.RegisterWindowMessage("b3-api-will-open");
 		uint b3ApiMessage = Win32.RegisterWindowMessage("b3-api-message");
 
-		public HelpViewer() {
+		public HelpViewer()
+		{
 			Text = B3.AppKit.Application.Shared.Title;
 			Icon = B3.AppKit.Application.Shared.Icon;
 			Controls.Add(text);
@@ -23,14 +25,16 @@ namespace B3.HelpViewerKit {
 			topics.SelectedIndexChanged += delegate { text.Text = nodes[topics.SelectedIndex].InnerText.Trim(); };
 		}
 
-		protected override void OnLoad(EventArgs e) {
+		protected override void OnLoad(EventArgs e)
+		{
 			base.OnLoad(e);
 			string file = B3.AppKit.Application.Shared.GetStringArgument("file", null);
 			if (file != null) Open(file);
 			Choose(topic => topic.GetAttribute("cshid") == StartUpCSHID);
 		}
 
-		void Open(string file) {
+		void Open(string file)
+		{
 			XmlDocument document = new XmlDocument();
 			document.Load(new Url(file).ToFileSystemPath());
 			nodes = document.SelectNodes("/helpsystem/topic");
@@ -38,27 +42,27 @@ namespace B3.HelpViewerKit {
 			foreach (XmlElement topic in nodes) topics.Items.Add(topic.GetAttribute("title"));
 		}
 
-		void Choose(Predicate<XmlElement> match) {
-			for (int index = 0; index < nodes.Count; index++) {
-				if (match((XmlElement)nodes[index])) {
-					topics.SelectedIndex = index;
-					return;
-				}
-			}
+		void Choose(Predicate<XmlElement> match)
+		{
+			int index = nodes.Cast<XmlElement>().ToList().FindIndex(match);
+			if (index >= 0) topics.SelectedIndex = index;
 		}
 
-		protected override void WndProc(ref Message m) {
-			if (m.Msg == (int)b3ApiWillOpen) {
+		protected override void WndProc(ref Message m)
+		{
+			if (m.Msg == (int)b3ApiWillOpen)
+			{
 				Open(Registry.SharedTorbeTra.Get("API/Argument"));
 				m.Result = (IntPtr)123;
-			} else if (m.Msg == (int)b3ApiMessage) {
+			}
+			else if (m.Msg == (int)b3ApiMessage)
+			{
 				string argument = Registry.SharedTorbeTra.Get("API/Argument");
-				if (Registry.SharedTorbeTra.Get("API/Message") == "cshid") {
-					Choose(topic => topic.GetAttribute("cshid") == argument);
-				} else {
-					Choose(topic => (topic.GetAttribute("title") + "\n" + topic.InnerText).IndexOf(argument, StringComparison.OrdinalIgnoreCase) >= 0);
-				}
-			} else {
+				bool cshid = Registry.SharedTorbeTra.Get("API/Message") == "cshid";
+				Choose(topic => cshid ? topic.GetAttribute("cshid") == argument : (topic.GetAttribute("title") + "\n" + topic.InnerText).IndexOf(argument, StringComparison.OrdinalIgnoreCase) >= 0);
+			}
+			else
+			{
 				base.WndProc(ref m);
 			}
 		}

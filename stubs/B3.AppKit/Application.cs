@@ -5,10 +5,10 @@ using System.Windows.Forms;
 using Microsoft.Win32;
 using B3.CoreKit;
 
-namespace B3.AppKit {
-
-	public abstract class Application {
-
+namespace B3.AppKit
+{
+	public abstract class Application
+	{
 		public static Application Shared;
 		public string[] Arguments = Environment.GetCommandLineArgs();
 		public bool RunSplash, DisableSplashOnArguments, SupportsLocalization, SupportsLocalizationEditor, SupportsHiddenLocalizationOnly;
@@ -25,33 +25,38 @@ namespace B3.AppKit {
 
 		protected Application() { Shared = this; }
 
-		protected virtual void InitShared() {
+		protected virtual void InitShared()
+		{
 			System.Windows.Forms.Application.EnableVisualStyles();
 		}
 
 		protected abstract void RegisterFileExtensions();
 
-		public string GetStringArgument(string name, string defaultValue) {
-			foreach (string argument in Arguments) {
+		public string GetStringArgument(string name, string defaultValue)
+		{
+			foreach (string argument in Arguments)
+			{
 				if (argument.StartsWith(name + "=")) return argument.Substring(name.Length + 1);
 			}
 			return defaultValue;
 		}
 
-		public void RegisterFileExtension(string extension, string typeName, string description) {
-			using (RegistryKey classes = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\Classes")) {
+		public void RegisterFileExtension(string extension, string typeName, string description)
+		{
+			using (RegistryKey classes = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\Classes"))
+			{
 				using (RegistryKey key = classes.CreateSubKey("." + extension)) key.SetValue("", typeName);
 				using (RegistryKey key = classes.CreateSubKey(typeName)) key.SetValue("", description);
-				using (RegistryKey key = classes.CreateSubKey(typeName + @"\shell\open\command")) {
-					key.SetValue("", "\"" + typeof(Application).Assembly.Location + "\" \"file=%1\"");
-				}
+				using (RegistryKey key = classes.CreateSubKey(typeName + @"\shell\open\command")) key.SetValue("", "\"" + typeof(Application).Assembly.Location + "\" \"file=%1\"");
 			}
 		}
 
-		public void StartUpShared() {
+		public void StartUpShared()
+		{
 			InitShared();
 			RegisterFileExtensions();
-			if (RunSplash && !(DisableSplashOnArguments && Arguments.Length > 1)) {
+			if (RunSplash && !(DisableSplashOnArguments && Arguments.Length > 1))
+			{
 				Image image = Image.FromFile(new Url(SplashImageFile).ToFileSystemPath());
 				splashForm = new Form { FormBorderStyle = FormBorderStyle.None, StartPosition = FormStartPosition.CenterScreen, BackgroundImage = image, ClientSize = image.Size };
 				splashForm.Show();
@@ -59,20 +64,21 @@ namespace B3.AppKit {
 			}
 		}
 
-		public void CloseSplashForm() {
+		public void CloseSplashForm()
+		{
 			if (splashForm != null) splashForm.Close();
-			splashForm = null;
 		}
 
 		// Once the main window shows, the splash closes and it takes window messages.
-		public void RunEditor(Form editor) {
+		public void RunEditor(Form editor)
+		{
 			editor.Shown += delegate { CloseSplashForm(); WindowProxy.Listen(editor); };
 			System.Windows.Forms.Application.Run(editor);
 		}
 	}
 
-	public class ApplicationResources {
-
+	public class ApplicationResources
+	{
 		public static ApplicationResources Shared = new ApplicationResources();
 
 		public Icon GetSharedIcon(Type type, string name) { return new Icon(type.Assembly.GetManifestResourceStream(type, name)); }

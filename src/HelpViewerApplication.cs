@@ -145,7 +145,7 @@ namespace App.HelpViewer
             // the topic ID is passed on, the search word is not.
             B3.HelpViewerKit.HelpViewer helpViewer = new B3.HelpViewerKit.HelpViewer();
             helpViewer.StartUpCSHID = startUpCSHID;
-            ((B3.AppKit.Application)WpfApplication.Shared).RunEditor(helpViewer);
+            WpfApplication.Shared.RunEditor(helpViewer);
         }
     }
 }
